@@ -46,9 +46,10 @@ namespace CYRIVO.Services
 			assistServerSinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 			ipcAssist = new IpcChannel(props, assistClientSinkProvider, assistServerSinkProvider);
 
-			// Registering with ensureSecurity true; registering a second channel under the same
-			// name throws, hence the rename at the next step.
-			ChannelServices.RegisterChannel(ipcAssist, true);
+			// Registering with ensureSecurity true where the channel supports it (Mono's IpcChannel
+			// is not securable); registering a second channel under the same name throws, hence the
+			// rename at the next step.
+			ChannelServices.RegisterChannel(ipcAssist, (object)ipcAssist is ISecurableChannel);
 
 			// Only name and impersonation level change; secure, priority and filter settings carry
 			// over from the assist channel.
@@ -62,7 +63,7 @@ namespace CYRIVO.Services
 			registrarServerSinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 			ipcRegistrar = new IpcChannel(props, registrarClientSinkProvider, registrarServerSinkProvider);
 
-			ChannelServices.RegisterChannel(ipcRegistrar, true);
+			ChannelServices.RegisterChannel(ipcRegistrar, (object)ipcRegistrar is ISecurableChannel);
 		}
 
 		public IpcChannel AssistChannel

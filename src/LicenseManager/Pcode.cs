@@ -29,23 +29,24 @@ namespace CYRIVO.Services.LicenseManager
         [Obsolete("Please use Pcode overload that takes the ProductIDs parameter")]
         public Pcode(string RegistryKey, string ProductName, string ProductVersion)
         {
-            IPcodeFetcher fetcher = ObsoletePcodeFetcher.Create(RegistryKey, ProductName, ProductVersion);
+            Func<IPcodeFetcher> fetcher = () => ObsoletePcodeFetcher.Create(RegistryKey, ProductName, ProductVersion);
             Initialize(fetcher);
         }
 
         public Pcode(ProductIDs id)
         {
-            Initialize(PcodeFetcher.Create(id));
+            Initialize(() => PcodeFetcher.Create(id));
         }
 
         /// <summary>
         /// On any failure, including a signature mismatch, the object falls back to an empty
         /// PcodeData, so IsValid is false and ConstructionException holds the cause.
         /// </summary>
-        private void Initialize(IPcodeFetcher fetcher)
+        private void Initialize(Func<IPcodeFetcher> fetch)
         {
             try
             {
+                IPcodeFetcher fetcher = fetch();
                 PcodeObject = fetcher.Pcode;
 
                 // The signed payload is LCMR followed by UMI; swapping the order changes the hash
