@@ -15,8 +15,7 @@ namespace CYRIVO.Services.LicenseManager
  		/// </summary>
  		public static TextReader GetNewProductXmlTextReader()
 		{
-			System.Globalization.CultureInfo enUS = System.Globalization.CultureInfo.InvariantCulture;
-            return Resources.ResourceManager.GetObject("Products", enUS) as System.IO.StreamReader;
+            return Resources.ResourceManager.GetObject("Products", System.Globalization.CultureInfo.InvariantCulture) as System.IO.StreamReader;
 		}
 
         /// <summary>
@@ -29,8 +28,7 @@ namespace CYRIVO.Services.LicenseManager
         [Obsolete("Please use Pcode overload that takes the ProductIDs parameter")]
         public Pcode(string RegistryKey, string ProductName, string ProductVersion)
         {
-            Func<IPcodeFetcher> fetcher = () => ObsoletePcodeFetcher.Create(RegistryKey, ProductName, ProductVersion);
-            Initialize(fetcher);
+            Initialize(() => ObsoletePcodeFetcher.Create(RegistryKey, ProductName, ProductVersion));
         }
 
         public Pcode(ProductIDs id)
