@@ -71,13 +71,12 @@ namespace CYRIVO.Services.Security.Client
 		{
             // Touching the singleton makes sure the IPC channels are registered before the proxy
             // below is used.
-            IpcChannel levelClient = ClientIpc.Instance.AssistChannel;
+            IpcChannel assistChannel = ClientIpc.Instance.AssistChannel;
 			try
 			{
-                IRemoteContextFactory factory = null;
                 // GetObject only builds a proxy; connection errors surface at the first call on
                 // it.
-                factory = (IRemoteContextFactory)Activator.GetObject(typeof(IRemoteContextFactory), "ipc://CyrivoAssist/assistfactory.rem");
+                IRemoteContextFactory factory = (IRemoteContextFactory)Activator.GetObject(typeof(IRemoteContextFactory), "ipc://CyrivoAssist/assistfactory.rem");
 			    try
 			    {
 				    return factory.CreateInstance((int)cc.SecurityPackage, (int)attributes);
